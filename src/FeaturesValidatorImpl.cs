@@ -18,6 +18,12 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
     private String currentLicenseKey;
     private IRSManagedLicenseManagerListener licenseManagerListener;
 
+    public FeaturesValidatorImpl()
+    {
+        m_pLicenseManager = (CRSLicenseManagerImpl*)CrtMemory.New(40);
+        CRSLicenseManagerImpl_native.Construct(m_pLicenseManager);
+    }
+
     /// <summary>
     /// The finalizer frees the native object when Dispose was never called.
     /// </summary>

@@ -64,6 +64,16 @@ unsafe class ProfilingHelper : IDisposable
         m_preloadCompletedElapsedTicks = preloadElapsedTicks;
     }
 
+    /// <summary>
+    /// Starts the trace that times showing the first dialog, from the time Main was entered.
+    /// </summary>
+    public void StartShowDialogProfiling()
+    {
+        showDialogScopedTrace = (ScopedTrace*)CrtMemory.New(24);
+        ScopedTrace_interop.Construct(showDialogScopedTrace, "ShowDialog", mainEnteredTimeStamp);
+        System.GC.KeepAlive(this);
+    }
+
     public void NotifyShutdown()
     {
         // Shutdown is reported only if the running trace was created.

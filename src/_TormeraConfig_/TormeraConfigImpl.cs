@@ -468,6 +468,14 @@ public class TormeraConfigImpl : RSConfigWrapper, IDisposable
     ICaptureVideoConfig m_captureVideoConfig;
     unsafe CDummyRSConfigListener* m_pListener;
 
+    unsafe TormeraConfigImpl()
+    {
+        commonConfig = new _TormeraConfig_.CommonConfig();
+        m_pRSConfig = NativeConfig.Settings;
+        m_pListener = (CDummyRSConfigListener*)CrtMemory.New(sizeof(CDummyRSConfigListener));
+        Clrdll.RSConfig_RSConfig_AddListener((IRSConfigListener*)m_pListener);
+    }
+
     /// <summary>
     /// Assigns the static Instance each time it is called, so a second call replaces the instance
     /// that callers see.
