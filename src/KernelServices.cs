@@ -187,8 +187,9 @@ static unsafe class CCOMediator_native
 
     public static void Register(CCOMediator* mediator, ICODisturberManaged disturber)
     {
-        if (!Disturbers(mediator).Contains(disturber))
-            Disturbers(mediator).Add(disturber);
+        List<ICODisturberManaged> disturbers = Disturbers(mediator);
+        if (!disturbers.Contains(disturber))
+            disturbers.Add(disturber);
     }
 
     public static void Unregister(CCOMediator* mediator, ICODisturberManaged disturber)

@@ -54,8 +54,9 @@ static unsafe class CRSLicenseManagerImpl_native
 
     public static void Construct(CRSLicenseManagerImpl* licenseManager)
     {
-        Dictionary<int, int> counters = File.Exists(DemoCountersPath)
-            ? JsonSerializer.Deserialize<Dictionary<int, int>>(File.ReadAllText(DemoCountersPath))
+        string path = DemoCountersPath;
+        Dictionary<int, int> counters = File.Exists(path)
+            ? JsonSerializer.Deserialize<Dictionary<int, int>>(File.ReadAllText(path))
             : new Dictionary<int, int>();
         licenseManager->demoCounters = GCHandle.ToIntPtr(GCHandle.Alloc(counters));
     }

@@ -111,7 +111,8 @@ public static unsafe class NativeConfig
     {
         if (s_pConfig == null)
             s_pConfig = (RSConfig*)CrtMemory.New(sizeof(RSConfig));
-        *s_pConfig = File.Exists(FilePath) ? JsonSerializer.Deserialize<RSConfig>(File.ReadAllText(FilePath), fileFormat) : default;
+        string path = FilePath;
+        *s_pConfig = File.Exists(path) ? JsonSerializer.Deserialize<RSConfig>(File.ReadAllText(path), fileFormat) : default;
         return s_pConfig;
     }
 
