@@ -44,12 +44,14 @@ unsafe class ProfilingHelper : IDisposable
             ScopedTrace* trace = showDialogScopedTrace;
             ScopedTrace_interop.Destruct(trace);
             CrtMemory.Delete((void*)trace, 24);
+            showDialogScopedTrace = null;
         }
         if (false != (runningScopedTrace != null))
         {
             ScopedTrace* trace = runningScopedTrace;
             ScopedTrace_interop.Destruct(trace);
             CrtMemory.Delete((void*)trace, 24);
+            runningScopedTrace = null;
         }
         System.GC.KeepAlive(this);
     }

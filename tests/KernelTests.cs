@@ -62,6 +62,11 @@ public unsafe class KernelTests
             ManagedKernel kernel = new ManagedKernel();
             kernel.SetMainEnteredTime(DateTime.Now.AddSeconds(-5), Environment.TickCount);
             kernel.StartShowDialogInitProfiling();
+            // Disposing twice, and shutdown after that, must leave the freed trace alone.
+            ProfilingHelper profiling = (ProfilingHelper)typeof(ManagedKernel).GetField("m_profilingHelper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kernel);
+            profiling.Dispose();
+            profiling.Dispose();
+            profiling.NotifyShutdown();
         }
         finally
         {
@@ -70,6 +75,7 @@ public unsafe class KernelTests
         Match started = Regex.Match(trace.ToString(), @"ShowDialog started (\d+) ms after Main");
         Assert.True(started.Success, trace.ToString());
         Assert.InRange(int.Parse(started.Groups[1].Value), 5000, 60000);
+        Assert.Single(Regex.Matches(trace.ToString(), "ShowDialog ended after"));
     }
 
     [Fact]
