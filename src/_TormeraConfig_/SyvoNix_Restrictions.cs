@@ -250,9 +250,9 @@ namespace _TormeraConfig_
         /// Native cleanup runs only on an explicit Dispose; a false argument does nothing here, and
         /// this class declares no finalizer.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 Dispose_native();
             }
@@ -303,9 +303,9 @@ namespace _TormeraConfig_
         /// Same pattern as above: Dispose_native is empty, so disposing releases nothing native and
         /// leaves the shared settings in place.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 Dispose_native();
             }

@@ -95,9 +95,9 @@ namespace _TormeraConfig_
         /// True takes the Dispose_native path, which is empty; false goes through Finalize_native
         /// and back into the public Dispose.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 Dispose_native();
             }
@@ -147,9 +147,9 @@ namespace _TormeraConfig_
 
         #region IDisposable Members
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 Dispose_native();
             }
@@ -327,9 +327,9 @@ namespace _TormeraConfig_
 
         #region IDisposable Members
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 Dispose_native();
             }
@@ -375,9 +375,9 @@ public class COMediatorWraper
     /// <summary>
     /// Dispose function.
     /// </summary>
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             Dispose_native();
         }
@@ -488,9 +488,9 @@ public class TormeraConfigImpl : RSConfigWrapper, IDisposable
 
     #region IDisposable Members
 
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             Dispose_native();
         }
