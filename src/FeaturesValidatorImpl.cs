@@ -42,7 +42,7 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
             CRSLicenseManagerImpl* licenseManager = this.m_pLicenseManager;
             CRSLicenseManagerImpl_native.Destruct(licenseManager);
             // The size passed here must match the native object's allocation size.
-            CrtMemory.Delete((void*)licenseManager, 40);
+            CrtMemory.Delete(licenseManager, 40);
             this.m_pLicenseManager = null;
         }
         // Keeps this object reachable until the native calls above have finished, so the finalizer
@@ -128,9 +128,8 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
         // false instead of calling native code.
         if (m_pLicenseManager != null)
         {
-            bool containsAbo = FeaturesValidatorImpl_native.IsLicenseContainingAbo(m_pLicenseManager);
+            result = FeaturesValidatorImpl_native.IsLicenseContainingAbo(m_pLicenseManager);
             System.GC.KeepAlive(this);
-            result = containsAbo;
         }
         else
         {
@@ -160,16 +159,13 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
 
     public override bool IsDemoLicense()
     {
-        bool result = FeatureLimitations.IsDemoVersion;
-        return result;
+        return FeatureLimitations.IsDemoVersion;
     }
 
     public override bool IsGenericPremiumLicense()
     {
-        List<LicenseDetailedInfo> licenseDetailedListSorted = null;
-
         // Only the first entry of the sorted list is checked; an empty list gives false.
-        licenseDetailedListSorted = getLicensesDetailedListSorted();
+        List<LicenseDetailedInfo> licenseDetailedListSorted = getLicensesDetailedListSorted();
         if (licenseDetailedListSorted.Count > 0)
         {
             LicenseDetailedInfo li = licenseDetailedListSorted[0];
@@ -191,10 +187,9 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
 
     public void unregisterLicenseChangeListener()
     {
-        CRSLicenseManagerImpl* licenseManager = m_pLicenseManager;
         // Passing null clears the native callback slot, so no callback can reach a listener that
         // has been released.
-        RSLicenseManagerListenerWrapper.registerLicenseChangeListener((listenerCallbackPtr*)((byte*)licenseManager + 0x1c), null);
+        RSLicenseManagerListenerWrapper.registerLicenseChangeListener((listenerCallbackPtr*)((byte*)m_pLicenseManager + 0x1c), null);
 
         licenseManagerListener = null;
         System.GC.KeepAlive(this);

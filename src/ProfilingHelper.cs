@@ -39,18 +39,18 @@ unsafe class ProfilingHelper : IDisposable
     /// </summary>
     private void dispose_native()
     {
-        if (false != (showDialogScopedTrace != null))
+        if (showDialogScopedTrace != null)
         {
             ScopedTrace* trace = showDialogScopedTrace;
             ScopedTrace_interop.Destruct(trace);
-            CrtMemory.Delete((void*)trace, 24);
+            CrtMemory.Delete(trace, 24);
             showDialogScopedTrace = null;
         }
-        if (false != (runningScopedTrace != null))
+        if (runningScopedTrace != null)
         {
             ScopedTrace* trace = runningScopedTrace;
             ScopedTrace_interop.Destruct(trace);
-            CrtMemory.Delete((void*)trace, 24);
+            CrtMemory.Delete(trace, 24);
             runningScopedTrace = null;
         }
         System.GC.KeepAlive(this);
@@ -79,10 +79,10 @@ unsafe class ProfilingHelper : IDisposable
     public void NotifyShutdown()
     {
         // Shutdown is reported only if the running trace was created.
-        if (false != (runningScopedTrace != null))
+        if (runningScopedTrace != null)
         {
-            ScopedTrace_interop.NotifyShutdown((ScopedTrace*)(runningScopedTrace));
-        };
+            ScopedTrace_interop.NotifyShutdown(runningScopedTrace);
+        }
         System.GC.KeepAlive(this);
     }
 

@@ -63,7 +63,7 @@ namespace SyvoNix
         public void InitDPISettings()
         {
             // Windows XP and older use the XP-style DPI scaling.
-            GUIUtils.useWinXpStyleScaling = (SyvoNixInfrastructure.isWinXpOrLower() ? true : false);
+            GUIUtils.useWinXpStyleScaling = SyvoNixInfrastructure.isWinXpOrLower();
             System.GC.KeepAlive(this);
         }
 
@@ -149,14 +149,12 @@ namespace SyvoNix
         {
             // The skin parser manager is reached at byte offset 8 inside the native manager; this
             // must match the native layout.
-            CSkinParsersManager* result = (CSkinParsersManager*)((byte*)GetTormeraManager() + 0x8);
-            return result;
+            return (CSkinParsersManager*)((byte*)GetTormeraManager() + 0x8);
         }
 
         TormeraManagerImpl* GetTormeraManager()
         {
-            TormeraManagerImpl* result = this.tormeraInterfacesImpl.m_pTormeraManagerImpl;
-            return result;
+            return this.tormeraInterfacesImpl.m_pTormeraManagerImpl;
         }
         #endregion
 

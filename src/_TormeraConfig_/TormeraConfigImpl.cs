@@ -448,7 +448,7 @@ namespace _TormeraConfig_
             set
             {
                 NativeConfig.set_ShowLegalWarning_MusicWishes(value);
-                GC.KeepAlive(this); ;
+                GC.KeepAlive(this);
 
             }
         }
@@ -741,5 +741,5 @@ namespace SyvoNix
         {
             adaptiveStreamingJoiner = value;
         }
-    };
+    }
 }
