@@ -20,7 +20,7 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
 
     public FeaturesValidatorImpl()
     {
-        m_pLicenseManager = (CRSLicenseManagerImpl*)CrtMemory.New(40);
+        m_pLicenseManager = (CRSLicenseManagerImpl*)CrtMemory.New(sizeof(CRSLicenseManagerImpl));
         CRSLicenseManagerImpl_native.Construct(m_pLicenseManager);
     }
 
@@ -42,7 +42,7 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
             CRSLicenseManagerImpl* licenseManager = this.m_pLicenseManager;
             CRSLicenseManagerImpl_native.Destruct(licenseManager);
             // The size passed here must match the native object's allocation size.
-            CrtMemory.Delete(licenseManager, 40);
+            CrtMemory.Delete(licenseManager, sizeof(CRSLicenseManagerImpl));
             this.m_pLicenseManager = null;
         }
         // Keeps this object reachable until the native calls above have finished, so the finalizer
@@ -180,7 +180,7 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
     {
         // Offset 0x1c is where the listener callback slot sits inside the native object; it must
         // match the native layout.
-        RSLicenseManagerListenerWrapper.registerLicenseChangeListener((listenerCallbackPtr*)((byte*)m_pLicenseManager + 0x1c), listener);
+        RSLicenseManagerListenerWrapper.registerLicenseChangeListener(&m_pLicenseManager->listener, listener);
         licenseManagerListener = listener;
         System.GC.KeepAlive(this);
     }
@@ -189,7 +189,7 @@ public unsafe class FeaturesValidatorImpl : LicensesManager, IFeaturesValidator,
     {
         // Passing null clears the native callback slot, so no callback can reach a listener that
         // has been released.
-        RSLicenseManagerListenerWrapper.registerLicenseChangeListener((listenerCallbackPtr*)((byte*)m_pLicenseManager + 0x1c), null);
+        RSLicenseManagerListenerWrapper.registerLicenseChangeListener(&m_pLicenseManager->listener, null);
 
         licenseManagerListener = null;
         System.GC.KeepAlive(this);

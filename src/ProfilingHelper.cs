@@ -43,14 +43,14 @@ unsafe class ProfilingHelper : IDisposable
         {
             ScopedTrace* trace = showDialogScopedTrace;
             ScopedTrace_interop.Destruct(trace);
-            CrtMemory.Delete(trace, 24);
+            CrtMemory.Delete(trace, sizeof(ScopedTrace));
             showDialogScopedTrace = null;
         }
         if (runningScopedTrace != null)
         {
             ScopedTrace* trace = runningScopedTrace;
             ScopedTrace_interop.Destruct(trace);
-            CrtMemory.Delete(trace, 24);
+            CrtMemory.Delete(trace, sizeof(ScopedTrace));
             runningScopedTrace = null;
         }
         System.GC.KeepAlive(this);
@@ -71,7 +71,7 @@ unsafe class ProfilingHelper : IDisposable
     /// </summary>
     public void StartShowDialogProfiling()
     {
-        showDialogScopedTrace = (ScopedTrace*)CrtMemory.New(24);
+        showDialogScopedTrace = (ScopedTrace*)CrtMemory.New(sizeof(ScopedTrace));
         ScopedTrace_interop.Construct(showDialogScopedTrace, "ShowDialog", mainEnteredTimeStamp);
         System.GC.KeepAlive(this);
     }

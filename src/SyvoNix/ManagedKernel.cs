@@ -149,7 +149,7 @@ namespace SyvoNix
         {
             // The skin parser manager is reached at byte offset 8 inside the native manager; this
             // must match the native layout.
-            return (CSkinParsersManager*)((byte*)GetTormeraManager() + 0x8);
+            return &GetTormeraManager()->skinParsersManager;
         }
 
         TormeraManagerImpl* GetTormeraManager()
