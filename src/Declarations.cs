@@ -234,7 +234,7 @@ namespace ManagedConfig
     public interface IAutoRipConfig { }
 }
 
-namespace _TormeraConfig_
+namespace TormeraConfig
 {
     class AutoRipConfig : ManagedConfig.IAutoRipConfig { }
 }

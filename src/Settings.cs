@@ -200,13 +200,13 @@ namespace ManagedConfig
 
         public virtual IRadioStationsRestrictionsCfg getRadioStationsRestrictionsCfg()
         {
-            if (radioStationsRestrictionsCfg == null) radioStationsRestrictionsCfg = new _TormeraConfig_.RadioStationsRestrictionsCfg();
+            if (radioStationsRestrictionsCfg == null) radioStationsRestrictionsCfg = new TormeraConfig.RadioStationsRestrictionsCfg();
             return radioStationsRestrictionsCfg;
         }
 
         public virtual IRadioLeftSideRestrictionConfig getRadioLeftSideRestrictionConfig()
         {
-            if (radioLeftSideRestrictionConfig == null) radioLeftSideRestrictionConfig = new _TormeraConfig_.RadioLeftSideRestrictionConfig();
+            if (radioLeftSideRestrictionConfig == null) radioLeftSideRestrictionConfig = new TormeraConfig.RadioLeftSideRestrictionConfig();
             return radioLeftSideRestrictionConfig;
         }
     }

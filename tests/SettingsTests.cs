@@ -52,8 +52,8 @@ public unsafe class SettingsTests
         video.DoNotCheckForIncompatibleAppsAgain = true;
 
         NativeConfig.ReadSettingsFile();
-        ICaptureAudioConfig otherAudio = new _TormeraConfig_.CaptureAudioConfig();
-        ICaptureVideoConfig otherVideo = new _TormeraConfig_.CaptureVideoConfig();
+        ICaptureAudioConfig otherAudio = new TormeraConfig.CaptureAudioConfig();
+        ICaptureVideoConfig otherVideo = new TormeraConfig.CaptureVideoConfig();
         Assert.True(otherAudio.ShowFilterBar && otherAudio.ShowItemsInTableView && otherAudio.DoNotCheckForIncompatibleAppsAgain);
         Assert.True(otherVideo.VSyncAnalysis && otherVideo.ShowFilterBar && otherVideo.AlwaysUseSelectedBrowser);
         Assert.True(otherVideo.FirefoxForceFullHDAddonInstalled && otherVideo.DoNotShowRAMLimitsWarningAgain);
@@ -103,7 +103,7 @@ public unsafe class SettingsTests
         common.ShowLegalWarning_MusicWishes = true;
 
         NativeConfig.ReadSettingsFile();
-        ICommonConfig other = new _TormeraConfig_.CommonConfig();
+        ICommonConfig other = new TormeraConfig.CommonConfig();
         Assert.True(other.getShowPinCategoriesWarningMessage());
         Assert.True(other.ShowLegalWarning_MusicWishes);
     }
@@ -132,11 +132,11 @@ public unsafe class SettingsTests
         RSConfigWrapper.Instance.getRadioLeftSideRestrictionConfig().setColumnView(10);
 
         NativeConfig.ReadSettingsFile();
-        IRadioStationsRestrictionsCfg other = new _TormeraConfig_.RadioStationsRestrictionsCfg();
+        IRadioStationsRestrictionsCfg other = new TormeraConfig.RadioStationsRestrictionsCfg();
         Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, new[] { other.getCurrentSettingsView(), other.getRadioSettingsSimpleMode(),
             other.getMinMP3BrowseBitrate(), other.getMinAACBrowseBitrate(), other.getMinMP3MassRippingBitrate(), other.getMinAACMassRippingBitrate(),
             other.getShowMultiStreamsFilter(), other.getBrowsingSongDetectionRate(), other.getMassRippingSongDetectionRate(),
-            new _TormeraConfig_.RadioLeftSideRestrictionConfig().getColumnView() });
+            new TormeraConfig.RadioLeftSideRestrictionConfig().getColumnView() });
         Assert.Equal(new[] { true, false, true, false, true, false, true }, new[] { other.getEnableMP3Browse(), other.getEnableAACBrowse(),
             other.getEnableMP3MassRipping(), other.getEnableAACMassRipping(), other.getBrowsingRecordabilityStationsCompleteSongs(),
             other.getMassRippingRecordabilityStationsCompleteSongs(), other.getShowBlackListedStations() });
@@ -147,7 +147,7 @@ public unsafe class SettingsTests
     {
         StartKernel();
         RSConfigWrapper config = RSConfigWrapper.Instance;
-        Assert.IsType<_TormeraConfig_.CommonConfig>(config.getCommonConfig());
+        Assert.IsType<TormeraConfig.CommonConfig>(config.getCommonConfig());
         Assert.Same(config.getCaptureAudioConfig(), config.getCaptureAudioConfig());
         Assert.Same(config.getCaptureVideoConfig(), config.getCaptureVideoConfig());
         Assert.Same(config.getCaptureBackendConfig(), config.getCaptureBackendConfig());

@@ -11,7 +11,7 @@ using SyvoNix;
 using static NativeConfig;
 
 
-namespace _TormeraConfig_
+namespace TormeraConfig
 {
     /// <summary>
     /// Audio capture options stored in the native capture settings instance; it derives from
@@ -395,7 +395,7 @@ public class COMediatorWraper
     #endregion
 }
 
-namespace _TormeraConfig_
+namespace TormeraConfig
 {
 
     /// <summary>
@@ -470,7 +470,7 @@ public class TormeraConfigImpl : RSConfigWrapper, IDisposable
 
     unsafe TormeraConfigImpl()
     {
-        commonConfig = new _TormeraConfig_.CommonConfig();
+        commonConfig = new TormeraConfig.CommonConfig();
         m_pRSConfig = NativeConfig.Settings;
         m_pListener = (CDummyRSConfigListener*)CrtMemory.New(sizeof(CDummyRSConfigListener));
         Clrdll.RSConfig_RSConfig_AddListener((IRSConfigListener*)m_pListener);
@@ -542,25 +542,25 @@ public class TormeraConfigImpl : RSConfigWrapper, IDisposable
     /// </summary>
     public override IAutoRipConfig getAutoRipConfig()
     {
-        if (m_autoRipConfig == null) m_autoRipConfig = new _TormeraConfig_.AutoRipConfig();
+        if (m_autoRipConfig == null) m_autoRipConfig = new TormeraConfig.AutoRipConfig();
         return m_autoRipConfig;
     }
 
     public override ICaptureBackendConfig getCaptureBackendConfig()
     {
-        if (m_captureBackendConfig == null) m_captureBackendConfig = new _TormeraConfig_.CaptureBackendConfig();
+        if (m_captureBackendConfig == null) m_captureBackendConfig = new TormeraConfig.CaptureBackendConfig();
         return m_captureBackendConfig;
     }
 
     public override ICaptureAudioConfig getCaptureAudioConfig()
     {
-        if (m_captureAudioConfig == null) m_captureAudioConfig = new _TormeraConfig_.CaptureAudioConfig();
+        if (m_captureAudioConfig == null) m_captureAudioConfig = new TormeraConfig.CaptureAudioConfig();
         return m_captureAudioConfig;
     }
 
     public override ICaptureVideoConfig getCaptureVideoConfig()
     {
-        if (m_captureVideoConfig == null) m_captureVideoConfig = new _TormeraConfig_.CaptureVideoConfig();
+        if (m_captureVideoConfig == null) m_captureVideoConfig = new TormeraConfig.CaptureVideoConfig();
         return m_captureVideoConfig;
     }
 

@@ -8,7 +8,7 @@ using static NativeConfig;
 #region Restrictions
 
 
-namespace _TormeraConfig_
+namespace TormeraConfig
 {
     /// <summary>
     /// Managed facade over the shared native settings object; it holds no state of its own, so
